@@ -75,6 +75,7 @@ namespace CouponsMain
 
         private void appBarUpdate_Click(object sender, EventArgs e)
         {
+            UpdateMCCoupons();
         }
 
         private void PanoramaItem_GotFocus(object sender, RoutedEventArgs e)
@@ -163,11 +164,8 @@ namespace CouponsMain
                 {
                         // Files are named by completion order, not list order. Each update reuses
                         // the names index by index.
-                        IsolatedStorageFileStream FStream = couponIStorage.OpenFile("优惠券"+_FinishedCouponCount.ToString(), System.IO.FileMode.OpenOrCreate, System.IO.FileAccess.ReadWrite);
-                        int streamLength = (int)e.Result.Length;
-                        byte[] streamArray = new byte[streamLength];
-                        e.Result.Read(streamArray, 0, streamLength);
-                        FStream.Write(streamArray, 0, streamLength);
+                        IsolatedStorageFileStream FStream = couponIStorage.OpenFile("优惠券"+_FinishedCouponCount.ToString(), System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
+                        e.Result.CopyTo(FStream);
                         FStream.Close();
                         FStream.Dispose();
                         _FinishedCouponCount++;
