@@ -100,6 +100,7 @@ namespace CouponsMain
         }
         public void UpdateMCCoupons()
         {
+            if (progressBarUpdate.Visibility == Visibility.Visible) return;
             btnMore.Content = "请稍等...";
             _FinishedCouponCount=0;
             _UpdateCouponCount = 0;
@@ -123,16 +124,18 @@ namespace CouponsMain
             {
                 StreamReader Sr = new StreamReader(e.Result);
                 string responseString = Sr.ReadToEnd();
+                Sr.Close();
                 GetImagePath(responseString);
                 PrepareCouponData();
             }
+            RefreshUpdateProgress();
         }
 
         private void GetImagePath(string htmlContent)
         {
-            // This match is greedy and stops at line ends. Each match runs from the first '/' to
-            // the last "jpg" on one line, e.g. src="/img/c1.jpg" gives /img/c1.jpg.
-            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@"/.+jpg");
+            // This match is greedy and stops at quotes and tag marks. Each match runs from a '/' to
+            // the last "jpg" inside one attribute value, e.g. src="/img/c1.jpg" gives /img/c1.jpg.
+            System.Text.RegularExpressions.Regex r = new System.Text.RegularExpressions.Regex(@"/[^""'<>]+jpg");
             System.Text.RegularExpressions.MatchCollection matches = r.Matches(htmlContent);
             foreach (System.Text.RegularExpressions.Match m in matches)
             {
@@ -140,7 +143,7 @@ namespace CouponsMain
                 _MCCouponeImgPathList.Add(System.IO.Path.Combine(_DefaultMCRoot,path));
             }
             // This is the number of downloads to wait for. With zero matches no download starts,
-            // so the completion branch below never runs.
+            // and the update ends as soon as the list page is read.
             _UpdateCouponCount = _MCCouponeImgPathList.Count;
         }
         private void PrepareCouponData()
@@ -164,29 +167,33 @@ namespace CouponsMain
                 {
                         // Files are named by completion order, not list order. Each update reuses
                         // the names index by index.
+                        Stream image = e.Result;
                         IsolatedStorageFileStream FStream = couponIStorage.OpenFile("优惠券"+_FinishedCouponCount.ToString(), System.IO.FileMode.Create, System.IO.FileAccess.ReadWrite);
-                        e.Result.CopyTo(FStream);
+                        image.CopyTo(FStream);
                         FStream.Close();
                         FStream.Dispose();
                         _FinishedCouponCount++;
-                        // The list is rebuilt only when saved files equal matched paths. A
-                        // download that throws goes to the catch without counting.
-                        if (_UpdateCouponCount == _FinishedCouponCount)
-                        {
-                            progressBarUpdate.Visibility = Visibility.Collapsed;
-                            RefreshImageList();
-                            btnMore.Content = "更新";
-                        }
                 }
                 catch
                 {
+                    _UpdateCouponCount--;
                     MessageBox.Show("可能是因为网络原因，导致部分或全部优惠券没有成功下载。请再试一下^_^");
                 }
+                RefreshUpdateProgress();
             }
         }
         private void RefreshUpdateProgress()
         { 
-            
+            // The update ends once each awaited download is saved or has failed.
+            if (_UpdateCouponCount == _FinishedCouponCount)
+            {
+                // Files past this update's are left from a longer list before.
+                for (int i = _FinishedCouponCount; i > 0 && couponIStorage.FileExists("优惠券" + i); i++)
+                    couponIStorage.DeleteFile("优惠券" + i);
+                progressBarUpdate.Visibility = Visibility.Collapsed;
+                RefreshImageList();
+                btnMore.Content = "更新";
+            }
         }
         private void RefreshImageList()
         {

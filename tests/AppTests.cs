@@ -14,7 +14,7 @@ using Xunit;
 // The app's jobs, run as the start (example/) runs them, against the coupon site stand-in.
 public sealed class AppTests : IDisposable
 {
-    private const string FirstUse = "这可能是您第一次使用MC优惠券", ListFailed = "获取优惠券列表的时候出现错误";
+    private const string FirstUse = "这可能是您第一次使用MC优惠券", ListFailed = "获取优惠券列表的时候出现错误", DownloadFailed = "部分或全部优惠券没有成功下载";
     private readonly StringWriter output = new StringWriter();
     private readonly IsolatedStorageFile store = IsolatedStorageFile.GetUserStoreForApplication();
     private readonly string siteFolder = Directory.CreateTempSubdirectory().FullName;
@@ -40,6 +40,27 @@ public sealed class AppTests : IDisposable
         site ??= Site.Start(siteFolder, 0);
         WebRequest.DefaultWebProxy = new WebProxy("http://" + site.LocalEndpoint);
         return Directory.GetFiles(siteFolder).Select(File.ReadAllBytes).ToArray();
+    }
+
+    // A site of the test's own: each request gets this page; the URLs asked are kept.
+    private List<string> SiteAnswers(string page)
+    {
+        var asked = new List<string>();
+        site = new TcpListener(IPAddress.Loopback, 0);
+        site.Start();
+        WebRequest.DefaultWebProxy = new WebProxy("http://" + site.LocalEndpoint);
+        Task.Run(() =>
+        {
+            while (true)
+            {
+                using var client = site.AcceptTcpClient();
+                var reader = new StreamReader(client.GetStream());
+                asked.Add(reader.ReadLine().Split(' ')[1]);
+                while (reader.ReadLine() != "") { }
+                client.GetStream().Write(System.Text.Encoding.UTF8.GetBytes("HTTP/1.1 200 OK\r\n\r\n" + page));
+            }
+        });
+        return asked;
     }
 
     private static IEnumerable<string> Sorted(IEnumerable<byte[]> files) => files.Select(Convert.ToBase64String).Order();
@@ -115,6 +136,14 @@ public sealed class AppTests : IDisposable
         Assert.Equal("更新", page.btnMore.Content);
     }
 
+    [Fact]
+    public void EachImageOfTheListPageIsAskedFor()
+    {
+        var asked = SiteAnswers("<a href=\"/mclub/\"><img src=\"/mclub/images/a.jpg\" /></a>");
+        Program.Launch();
+        Assert.Equal("http://www.mcdonalds.com.cn/mclub/images/a.jpg", asked.Last());
+    }
+
     [Theory]
     [InlineData("tap btnMore")]
     [InlineData("tap appBarUpdate")]
@@ -122,6 +151,7 @@ public sealed class AppTests : IDisposable
     {
         Save("优惠券0", new byte[50]);
         Save("优惠券1", new byte[50]);
+        Save("优惠券3", new byte[50]);
         var served = SiteServes("one", "two", "three");
         var app = Program.Launch();
 
@@ -133,15 +163,35 @@ public sealed class AppTests : IDisposable
         Assert.Equal("更新", Page(app).btnMore.Content);
     }
 
-    [Fact]
-    public void UpdateWithoutTheSiteShowsTheNetworkMessage()
+    [Theory]
+    [InlineData(true)]
+    [InlineData(false)]
+    public void UpdateThatFindsNoCouponsEndsAndKeepsTheSavedOnes(bool siteDown)
     {
         Save("a", [1]);
         SiteServes();
         var app = Program.Launch();
-        site.Stop();
+        if (siteDown)
+            site.Stop();
         Do(app, "tap btnMore");
-        Assert.Contains(ListFailed, output.ToString());
+        Assert.Equal(siteDown, output.ToString().Contains(ListFailed));
+        Assert.Single(Page(app).MCScrollViewerList.Items);
+        Assert.Equal("更新", Page(app).btnMore.Content);
+    }
+
+    [Fact]
+    public void AFailedDownloadIsToldAndTheUpdateEnds()
+    {
+        var served = SiteServes("one");
+        // Listed, but can't be sent.
+        File.CreateSymbolicLink(Path.Combine(siteFolder, "gone.jpg"), "nowhere");
+
+        var page = Page(Program.Launch());
+
+        Assert.Contains(DownloadFailed, output.ToString());
+        Assert.Equal(served, Saved());
+        Assert.Single(page.MCScrollViewerList.Items);
+        Assert.Equal("更新", page.btnMore.Content);
     }
 
     [Fact]
