@@ -226,11 +226,11 @@ namespace CouponsMain
             }
             couponIStorage = IsolatedStorageFile.GetUserStoreForApplication();
            
-            foreach (string i in _MySelectionFiles)
+            foreach (string fileName in _MySelectionFiles)
             {
                 LargeCouponImgControl control = new LargeCouponImgControl();
                 BitmapImage bi = new BitmapImage();
-                using (Stream stream = couponIStorage.OpenFile(i, FileMode.Open))
+                using (Stream stream = couponIStorage.OpenFile(fileName, FileMode.Open))
                 {
                     bi.SetSource(stream);
                     control.ImgLarge.Source = bi;
