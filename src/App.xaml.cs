@@ -101,8 +101,8 @@ namespace CouponsMain
         // Do not add any additional code to this method
         private void InitializePhoneApplication()
         {
-            // The constructor is the only caller shown. The flag keeps a second call from creating
-            // another frame and subscribing the handlers twice.
+            // The flag keeps a second call from creating another frame and subscribing the
+            // handlers twice.
             if (phoneApplicationInitialized)
                 return;
 
